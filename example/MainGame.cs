@@ -134,6 +134,14 @@ public static class MainGame
         Engine.Frame();
     }
 
+    // Holds the key for the given seconds of game time, at least one frame.
+    public static void Hold(KeyCode key, float seconds)
+    {
+        Input.Hold(key);
+        Engine.Run(seconds);
+        Input.Release(key);
+    }
+
     public static GameObject[] Clones(GameObject prefab)
     {
         return Object.FindObjectsOfType<Transform>().Select(transform => transform.gameObject).Where(clone => clone.name == prefab.name + "(Clone)").ToArray();

@@ -16,16 +16,22 @@ while (!quit && (line = ReadLine()) != null)
     {
         MainGame.Click(words[1]);
     }
-    else if ((words[0] == "press" || words[0] == "hold") && System.Enum.TryParse(words[1], out KeyCode key))
+    else if (words[0] == "press" && System.Enum.TryParse(words[1], out KeyCode key))
     {
-        Input.Hold(key);
-        Engine.Run(words[0] == "hold" && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds) ? seconds : 0);
-        Input.Release(key);
+        MainGame.Hold(key, 0);
     }
-    else if ((words[0] == "tilt" || words[0] == "wait") && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float number))
+    else if (words[0] == "hold" && System.Enum.TryParse(words[1], out key) && Number(words[2], out float seconds))
     {
-        Input.acceleration = words[0] == "tilt" ? new Vector3(number, 0, 0) : Input.acceleration;
-        Engine.Run(words[0] == "wait" ? number : 0);
+        MainGame.Hold(key, seconds);
+    }
+    else if (words[0] == "tilt" && Number(words[1], out float x))
+    {
+        Input.acceleration = new Vector3(x, 0, 0);
+        Engine.Frame();
+    }
+    else if (words[0] == "wait" && Number(words[1], out seconds))
+    {
+        Engine.Run(seconds);
     }
     else
     {
@@ -34,3 +40,5 @@ while (!quit && (line = ReadLine()) != null)
     }
     WriteLine(MainGame.Status());
 }
+
+static bool Number(string word, out float number) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out number);

@@ -43,14 +43,7 @@ public class GameTests
         MainGame.Click("game");
     }
 
-    private static void Hold(KeyCode key, float seconds)
-    {
-        Input.Hold(key);
-        Engine.Run(seconds);
-        Input.Release(key);
-    }
-
-    private static void Press(KeyCode key) => Hold(key, 0);
+    private static void Press(KeyCode key) => MainGame.Hold(key, 0);
 
     private static void JumpAndWaitForTheSpikes()
     {
@@ -102,12 +95,12 @@ public class GameTests
     public void UpArrowJumpsAndBuildsAheadAndSidewaysMovesOnlyAfterTheFirstJump()
     {
         StartGame();
-        Hold(KeyCode.RightArrow, 0.2f);
+        MainGame.Hold(KeyCode.RightArrow, 0.2f);
         Assert.Equal(0, Player.position.x);
         Press(KeyCode.UpArrow);
         Assert.Equal(Controls.jumpVelocity, Player.velocity.y, 0.1);
         Assert.Equal((12, 30), (Platforms, Walls));
-        Hold(KeyCode.RightArrow, 0.1f);
+        MainGame.Hold(KeyCode.RightArrow, 0.1f);
         float x = Player.position.x;
         Assert.True(x > 0.2f);
         Input.acceleration = new Vector3(-1, 0, 0);
