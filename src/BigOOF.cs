@@ -43,6 +43,10 @@ public class BigOOF : MonoBehaviour
         deathSFX = GetComponent<AudioSource>();
         rigidbody2d = transform.GetComponent<Rigidbody2D>();
         boxCollider2d = transform.GetComponent<BoxCollider2D>();
+        // After try again the new scene lays its walls from height 0 here, as what Restart made
+        // would go with the old scene: 18 segments at the default jump velocity of 12, one apart.
+        if (MenuBehav.alreadyDied == true)
+            GenerateSideSpikes(Mathf.RoundToInt(Controls.jumpVelocity * 1.5f));
     }
 
     private void Update()
@@ -109,8 +113,6 @@ public class BigOOF : MonoBehaviour
         rigidbody2d.constraints = RigidbodyConstraints2D.None;
         // Statics were reset above, before the reload; the new scene's Awake reads them.
         SceneManager.LoadScene("MainGame");
-        // Lays 18 spike segments at the default jump velocity of 12, one unit apart from height 0.
-        GenerateSideSpikes(Mathf.RoundToInt(Controls.jumpVelocity * 1.5f));
     }
 
     public void GenerateSideSpikes(int s)

@@ -101,6 +101,7 @@ public class Controls : MonoBehaviour
 
     private void MovementTouchScreen()
     {
+        tch = Input.touchCount > 0 ? Input.GetTouch(0) : new Touch();
         if (IsGrounded() && tch.phase == TouchPhase.Stationary)
         {
             alreadyJumped = true;

@@ -88,7 +88,8 @@ public class MenuBehav : MonoBehaviour
         if(Controls.location == 1 && Controls.canJump == false)
         {
             Controls.canJump = true;
-            if (alreadyDied == true)
+            // Back to the game-over spot while a death's game-over shows; after try again, the ground.
+            if (alreadyDied == true && BigOOF.canGetRekt == false)
                 transform.position = new Vector2(0, -10f);
             else
                 transform.position = new Vector2(0, 2.69f);
@@ -108,15 +109,20 @@ public class MenuBehav : MonoBehaviour
 
     public void OnClickGame()
     {
-        spikesSide.SetActive(true);
-        spikesBottom.SetActive(true);
-        platformGame.SetActive(true);
-        // Builds the opening 8 platforms, then the walls from height 0.
-        for (int num = 0; num < 8; num++)
+        // The level is built once a scene: an earlier click or the reload after a death has built
+        // it when the ground is already shown.
+        if (platformGame.activeSelf == false)
         {
-            CreatePlatform();
+            spikesSide.SetActive(true);
+            spikesBottom.SetActive(true);
+            platformGame.SetActive(true);
+            // Builds the opening 8 platforms, then the walls from height 0.
+            for (int num = 0; num < 8; num++)
+            {
+                CreatePlatform();
+            }
+            GenerateSideSpikes(Mathf.RoundToInt(Controls.jumpVelocity * 1.5f));
         }
-        GenerateSideSpikes(Mathf.RoundToInt(Controls.jumpVelocity * 1.5f));
         // Must be set before location 1, so Controls picks it up on the first jump.
         curHeight = currentHeight;
         Controls.location = 1;

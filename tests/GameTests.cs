@@ -175,10 +175,13 @@ public class GameTests
         JumpAndWaitForTheSpikes();
         MainGame.Click("again");
         Assert.False(Find<MenuBehav>().introStuff.enabled);
-        // Nine calls of Controls.CreatePlatform, each building round(12 / 3) platforms.
-        Assert.Equal((36, 24), (Platforms, Walls));
+        // Nine calls of Controls.CreatePlatform, each building round(12 / 3) platforms; 18 + 24 walls.
+        Assert.Equal((36, 42, 0f), (Platforms, Walls, MainGame.Clones(MainGame.spikes).Min(wall => wall.transform.position.y)));
         Press(KeyCode.UpArrow);
         Assert.True(Player.velocity.y > 11);
+        MainGame.Click("menu");
+        MainGame.Click("game");
+        Assert.Equal(2.69, Player.position.y, 0.01);
     }
 
     [Fact]

@@ -96,6 +96,12 @@ namespace UnityEngine
 
         public static Vector3 acceleration { get; set; }
 
+        public static Touch[] touches = new Touch[0];
+
+        public static int touchCount => touches.Length;
+
+        public static Touch GetTouch(int index) => touches[index];
+
         public static bool GetKey(KeyCode key) => heldSince.ContainsKey(key);
 
         public static bool GetKeyDown(KeyCode key) => heldSince.TryGetValue(key, out int frame) && frame == Time.frameCount;
