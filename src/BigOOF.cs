@@ -96,8 +96,8 @@ public class BigOOF : MonoBehaviour
     private void ShowGameOver()
     {
         MenuBehav.alreadyDied = true;
-        playMenu.color = new Color(1, 1, 1, 1);
-        shopMenu.color = new Color(1, 1, 1, 1);
+        playMenu.color = Color.white;
+        shopMenu.color = Color.white;
         gameOverImage.color = Color.white;
         blackBG.enabled = true;
         tryAgain.interactable = true;
@@ -107,7 +107,7 @@ public class BigOOF : MonoBehaviour
     {
         Controls.canJump = true;
         canGetRekt = true;
-        blackBG.color = new Color(0, 0, 0, 0);
+        blackBG.color = Color.clear;
         blackBG.enabled = false;
         gameOverImage.color = new Color(1, 1, 1, 0);
         rigidbody2d.constraints = RigidbodyConstraints2D.None;

@@ -89,7 +89,7 @@ public class Controls : MonoBehaviour
         else
         {
             // Not playing: freeze in place so the player neither falls nor drifts.
-            rigidbody2d.velocity = new Vector2(0, 0);
+            rigidbody2d.velocity = Vector2.zero;
             rigidbody2d.constraints = RigidbodyConstraints2D.FreezePosition;
         }
     }

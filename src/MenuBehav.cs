@@ -60,10 +60,10 @@ public class MenuBehav : MonoBehaviour
         }
         else
         {
-            gameIMG.color = new Color(1, 1, 1, 1);
-            shopIMG.color = new Color(1, 1, 1, 1);
-            exitIMG.color = new Color(1, 1, 1, 1);
-            gameLogo.color = new Color(1, 1, 1, 1);
+            gameIMG.color = Color.white;
+            shopIMG.color = Color.white;
+            exitIMG.color = Color.white;
+            gameLogo.color = Color.white;
             introStuff.enabled = false;
         }
 
@@ -162,7 +162,7 @@ public class MenuBehav : MonoBehaviour
     private void Intro()
     {
         transform.position = new Vector2(-20, 2.69f);
-        iconIMG.color = new Color(0, 0, 0, 0);
+        iconIMG.color = Color.clear;
         game.interactable = false;
         shop.interactable = false;
         exit.interactable = false;

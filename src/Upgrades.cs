@@ -107,14 +107,14 @@ public class Upgrades : MonoBehaviour
     /// </summary>
     IEnumerator LabelJump()
     {
-        jumpError.color = new Color(1, 1, 1, 1);
+        jumpError.color = Color.white;
         yield return new WaitForSeconds(5);
         jumpError.color = new Color(1, 1, 1, 0);
     }
 
     IEnumerator LabelSpike()
     {
-        spikeError.color = new Color(1, 1, 1, 1);
+        spikeError.color = Color.white;
         yield return new WaitForSeconds(5);
         spikeError.color = new Color(1, 1, 1, 0);
     }

@@ -10,6 +10,8 @@ namespace UnityEngine
 
         public Vector2(float x, float y) => (this.x, this.y) = (x, y);
 
+        public static Vector2 zero => new Vector2(0, 0);
+
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
@@ -40,6 +42,7 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
 
         public static Color white => new Color(1, 1, 1, 1);
+        public static Color clear => new Color(0, 0, 0, 0);
     }
 
     public struct LayerMask
