@@ -115,10 +115,10 @@ public class BigOOF : MonoBehaviour
         SceneManager.LoadScene("MainGame");
     }
 
-    public void GenerateSideSpikes(int s)
+    public void GenerateSideSpikes(int count)
     {
         float height = 0;
-        for (int num = 0; num < s; num++)
+        for (int num = 0; num < count; num++)
         {
             Vector3 position = new Vector3(0, height);
             Instantiate(realSpikes, position, Quaternion.identity);

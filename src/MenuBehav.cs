@@ -250,10 +250,10 @@ public class MenuBehav : MonoBehaviour
         Instantiate(platform, aux, Quaternion.identity);
     }
 
-    public void GenerateSideSpikes(int s)
+    public void GenerateSideSpikes(int count)
     {
         float height = 0;
-        for (int num = 0; num < s; num++)
+        for (int num = 0; num < count; num++)
         {
             Vector3 position = new Vector3(0, height);
             Instantiate(spikes, position, Quaternion.identity);

@@ -77,15 +77,15 @@ public class Upgrades : MonoBehaviour
 
     public void RefreshUpgradeStatus()
     {
-        GameObject[] j = new GameObject[5] {jump1.gameObject, jump2.gameObject, jump3.gameObject, jump4.gameObject, jump5.gameObject}; 
-        GameObject[] s = new GameObject[5] {spike1.gameObject, spike2.gameObject, spike3.gameObject, spike4.gameObject, spike5.gameObject}; 
+        GameObject[] jumpMarkers = new GameObject[5] {jump1.gameObject, jump2.gameObject, jump3.gameObject, jump4.gameObject, jump5.gameObject}; 
+        GameObject[] spikeMarkers = new GameObject[5] {spike1.gameObject, spike2.gameObject, spike3.gameObject, spike4.gameObject, spike5.gameObject}; 
         for (int num = 0; num < 5; num++)
         {
             // Shows one marker per level owned; markers are only turned on, never off.
             if (jumpLevel > num)
-                j[num].SetActive(true);
+                jumpMarkers[num].SetActive(true);
             if (spikeLevel > num)
-                s[num].SetActive(true);
+                spikeMarkers[num].SetActive(true);
         }
 
         // At the cap the price label is hidden, as nothing more can be bought.
