@@ -18,7 +18,7 @@ public class BottomSpikesStuff : MonoBehaviour
     /// </summary>
     IEnumerator MoveUp()
     {
-        this.transform.position += new Vector3(0, (3 + BigOOF.maxHeight/100 - Upgrades.spikeLevel * 0.1f) * Time.deltaTime, 0);
+        transform.position += new Vector3(0, (3 + BigOOF.maxHeight/100 - Upgrades.spikeLevel * 0.1f) * Time.deltaTime, 0);
         yield return new WaitForSeconds(1);
     }
 }

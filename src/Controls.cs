@@ -149,8 +149,7 @@ public class Controls : MonoBehaviour
             // Each platform sits 2 to 3.5 units above the last one.
             float yCoord = Random.Range(currentHeight + 2f, currentHeight + 3.5f);
             currentHeight += yCoord - currentHeight;
-            Vector3 aux = new Vector3(xCoord, yCoord);
-            Instantiate(platform, aux, Quaternion.identity);
+            Instantiate(platform, new Vector3(xCoord, yCoord), Quaternion.identity);
         }
     }
 

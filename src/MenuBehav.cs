@@ -246,8 +246,7 @@ public class MenuBehav : MonoBehaviour
         float xCoord = Random.Range(-2f, 2f);
         float yCoord = Random.Range(currentHeight + 2f, currentHeight + 3.5f);
         currentHeight += yCoord - currentHeight;
-        Vector3 aux = new Vector3(xCoord, yCoord);
-        Instantiate(platform, aux, Quaternion.identity);
+        Instantiate(platform, new Vector3(xCoord, yCoord), Quaternion.identity);
     }
 
     public void GenerateSideSpikes(int count)
